@@ -527,7 +527,7 @@ namespace Quad
             @F = "";
             foreach (FileEntry F1 in TransferFileList)
             {
-                  myPIC.srcApp.OverallText = "Overall:(Exporting files from Channel  " + processingChannel + ": " + FileCount.ToString() + "of " + filesToProcess + ")- " + Progtick.ToString() + " percent complete ";  
+                  myPIC.srcApp.OverallText = "Overall:(Exporting files from Channel  " + (processingChannel + 1) + ": " + FileCount.ToString() + "of " + filesToProcess + ")- " + Progtick.ToString() + " percent complete ";  
                 transferResult = _3fifty.TransferResult.Unknown;
                 F = F1.FileName;
                 // After one file is cancelled, the remaining files are not copied. The loop still
