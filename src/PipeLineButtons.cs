@@ -746,7 +746,7 @@ namespace Quad
 
                 subbit = "- (" + subbit;
 
-                Comment = Comment.Insert(pos + 10, subbit);
+                if (pos >= 0) { Comment = Comment.Insert(pos + 10, subbit); }
             
             }
 
