@@ -195,6 +195,7 @@ namespace Quad
             #region FileToSerialise
             try
             {
+                sw.Close();
                 sw = new FileStream("c://PICINI.xml", FileMode.Open);
                 XmlSerializer serializer = new XmlSerializer(typeof(PicParams));
                 picParams = (PicParams)serializer.Deserialize(sw);
