@@ -161,6 +161,7 @@ namespace Quad.Tests
             Assert.Equal(File.ReadAllBytes(image), File.ReadAllBytes(rig.Export + "2025-0315-093005-KP12-Port.jpg"));
             Assert.True(File.Exists(rig.Export + "2025-0316-101500-KP12-Centre.mpg"));
             Assert.Equal(3, rig.Saved<List<Schedular.FileEntry>>("Index.xml").Count(f => f.Exported));
+            Assert.Contains("150325093005 transfer Passed", app.resultstextText);
             Assert.Equal("0", rig.Board("USB"));
 
             Assert.True(rig.Until(() => app.Status.Text == "Next Schedular Period in 00:00:58", 5), "the countdown to the next cycle");
@@ -173,10 +174,10 @@ namespace Quad.Tests
         });
 
         [Fact]
-        public void Stop_DisablesAWaitingScheduleAndEndsOneThatCopiesAfterTheCurrentFile() => Rig.Run(rig =>
+        public void Stop_DisablesAWaitingScheduleAndEndsARunningOneAfterTheCurrentFile() => Rig.Run(rig =>
         {
-            rig.Record(1, "150325093000.mpg", 16 << 20);
-            rig.Record(1, "150325094000.mpg", 16 << 20);
+            rig.Record(1, "150325093000.mpg", 1000);
+            rig.Record(1, "150325094000.mpg", 1000);
             rig.Settings(period: 1);
             MainApp app = rig.Start();
             PipeLineButtons buttons = app.pipeLineButtons1;
@@ -192,8 +193,9 @@ namespace Quad.Tests
             buttons.b_Port.PerformClick();
             buttons.b_LockChans.Checked = true;
             buttons.b_Start.PerformClick();
-            Assert.True(rig.Until(() => app.BlockTransferActive, 20), "the copy starts");
+            Assert.True(rig.Until(() => app.Status.Text == "Status: Connecting in 10", 10), "the schedule runs");
             buttons.b_Stop.PerformClick();
+            Assert.Contains("Waiting for current file transfer to complete", rig.Commentary);
             Assert.False(buttons.b_Start.Enabled);
             Assert.True(rig.Until(() => rig.Commentary.Contains("Schedule Exited"), 20), "the schedule ends");
             Assert.Equal(new[] { rig.Export + "2025-0315-093000-KP12-Port.mpg" }, Directory.GetFiles(rig.Export));
