@@ -190,7 +190,7 @@ namespace Quad
 
         public void FileToSerialise()
         {
-            FileStream sw = new FileStream("c://tmp3.xml", FileMode.Create);
+            FileStream sw = new FileStream(Path.Combine(Path.GetTempPath(), "tmp3.xml"), FileMode.Create);
 
             #region FileToSerialise
             try

@@ -111,7 +111,7 @@ namespace Quad
         {
             FileStream CreateStream; ;
 
-            CreateStream = new FileStream("c://tmp1.xml", FileMode.Create);
+            CreateStream = new FileStream(Path.Combine(Path.GetTempPath(), "tmp1.xml"), FileMode.Create);
             try
             {
                 CreateStream.Close();

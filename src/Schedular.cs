@@ -240,9 +240,10 @@ namespace Quad
         {
 
 
-            FileStream fs = new FileStream(@"c://tmp.xml", FileMode.Create);
+            FileStream fs = new FileStream(Path.Combine(Path.GetTempPath(), "tmp.xml"), FileMode.Create);
             try
             {
+                fs.Close();
                 fs = new FileStream(IndexFile, FileMode.Open);
                 XmlSerializer xSer = new XmlSerializer(typeof(List<FileEntry>));
                 Files = (List<FileEntry>)xSer.Deserialize(fs);

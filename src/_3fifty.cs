@@ -234,6 +234,7 @@ namespace Quad
             {
                 srcApp.ERR_FILE.WriteLine("ERROR:\t73fifty:RefreshFileList\t " + SomeException.Message + "\t" + SomeException.StackTrace);
                 srcApp.ERR_FILE.Close();
+                return false;
             }
             return true;
         }
