@@ -426,6 +426,12 @@ namespace Quad
                 _3fifty.EXTDisConnect();
                 LED_SELECT(PortNo + 1);
                 USB_Select(PortNo + 1);
+                // A channel still being asked for has left the USB: only the new one is answered
+                for (int i = 0; i < CHANCNT; i++)
+                {
+                    if (picParams.USBConnections[i] == USBState.Querying)
+                        picParams.USBConnections[i] = USBState.Unknown;
+                }
                 picParams.USBConnections[PortNo] = USBState.Querying;
                 connectionTimerCount = 0;
                 ConnectionTimer.Enabled = true;

@@ -550,6 +550,7 @@ namespace Quad
 
             if (srcApp.myShed.SchedularEnabled)
             {   
+                TestConnectSeq.Enabled = false;
                 MessageBox.Show("Auto Mode Running Manual Channel Operation Disabled", "jalnevex Quad", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }

@@ -111,28 +111,51 @@ namespace Quad.Tests
         });
 
         [Fact]
-        public void TestConnections_FindsTheRecorderOnOneChannelAndNotOnAnother() => Rig.Run(rig =>
+        public void TestConnections_FindsTheRecorderOnOneChannelAndNotOnAnother()
         {
-            rig.Record(1, "150325093000.mpg", 1000);
-            MainApp app = rig.Start();
-            PipeLineButtons buttons = app.pipeLineButtons1;
-            buttons.b_Port.PerformClick();
-            buttons.b_Centre.PerformClick();
-            buttons.b_Centre.PerformClick();
-            buttons.b_LockChans.Checked = true;
-            buttons.b_CheckConnections.PerformClick();
+            Rig.Run(rig =>
+            {
+                rig.Record(1, "150325093000.mpg", 1000);
+                MainApp app = rig.Start();
+                PipeLineButtons buttons = app.pipeLineButtons1;
+                buttons.b_Port.PerformClick();
+                buttons.b_Centre.PerformClick();
+                buttons.b_Centre.PerformClick();
+                buttons.b_LockChans.Checked = true;
+                buttons.b_CheckConnections.PerformClick();
 
-            Assert.True(rig.Until(() => app.Status.Text == "Status: Connecting in 10", 10), "the countdown");
-            Assert.Equal("1", rig.Board("USB"));
-            Assert.Equal("1", rig.Board("LED"));
-            Assert.Equal("Manual Mode", rig.Board("LCD1").Trim());
-            Assert.True(rig.Until(() => rig.Commentary.Contains("Could not find"), 40), "channel 2 tried");
-            Assert.Contains(" 73fifty found on Channel  1- (Port)", rig.Commentary);
-            Assert.Contains(" Could not find 73fifty on Channel  2- (Centre)", rig.Commentary);
-            Assert.Equal("Connection Error !!!", app.ManStatus.Text);
-            Assert.True(rig.Until(() => buttons.b_Centre.BackColor == app.ColorFailedToConnect, 2), "Centre's colour");
-            Assert.Equal(app.ColorConnected, buttons.b_Port.BackColor);
-        });
+                Assert.True(rig.Until(() => app.Status.Text == "Status: Connecting in 10", 10), "the countdown");
+                Assert.Equal("1", rig.Board("USB"));
+                Assert.Equal("1", rig.Board("LED"));
+                Assert.Equal("Manual Mode", rig.Board("LCD1").Trim());
+                Assert.True(rig.Until(() => rig.Commentary.Contains("Could not find"), 40), "channel 2 tried");
+                Assert.Contains(" 73fifty found on Channel  1- (Port)", rig.Commentary);
+                Assert.Contains(" Could not find 73fifty on Channel  2- (Centre)", rig.Commentary);
+                Assert.Equal("Connection Error !!!", app.ManStatus.Text);
+                Assert.True(rig.Until(() => buttons.b_Centre.BackColor == app.ColorFailedToConnect, 2), "Centre's colour");
+                Assert.Equal(app.ColorConnected, buttons.b_Port.BackColor);
+            });
+            // Start, given back after the first channel, ends the sequence with one message; the
+            // schedule goes on to its own channel
+            Rig.Run(rig =>
+            {
+                rig.Settings();
+                MainApp app = rig.Start();
+                PipeLineButtons buttons = app.pipeLineButtons1;
+                buttons.b_Port.PerformClick();
+                buttons.b_Port.PerformClick();
+                buttons.b_LockChans.Checked = true;
+                buttons.b_CheckConnections.PerformClick();
+                Assert.True(rig.Until(() => buttons.b_Start.Enabled, 5), "Start given back");
+                List<string> messages = rig.Answering(() =>
+                {
+                    buttons.b_Start.PerformClick();
+                    Assert.True(rig.Until(() => rig.Commentary.Contains("Schedule Complete at"), 30), "the schedule's channel is answered");
+                    rig.Until(() => false, 4);
+                });
+                Assert.Equal(new[] { "Auto Mode Running Manual Channel Operation Disabled" }, messages);
+            });
+        }
 
         [Fact]
         public void Start_ExportsTheAssignedChannelsAndThenOnlyNewFiles() => Rig.Run(rig =>
