@@ -288,71 +288,86 @@ namespace Quad
             TransferResult ErrorCode = TransferResult.Unknown;
             string ToFileName = System.IO.Path.ChangeExtension(ToFilePath + FromFilename, "jpg");
             FileStream myStream = new FileStream(ToFileName, FileMode.Create, FileAccess.Write, FileShare.Read);
-            EXTMainGetNumberOfDataFiles(ref dataFileCnt);
+            try
+            {
+                EXTMainGetNumberOfDataFiles(ref dataFileCnt);
 
-            for (uint i = 0; i < dataFileCnt; i++)
-            {
-                EXTMainGetDataFileInformation(i, ref pFilename[0], ref pFileHandle, ref pStatus[0], ref dataBufferSize, ref TimeStamp);
-                temp = CharArrayToString(pFilename);
-                if (temp == FromFilename)
+                for (uint i = 0; i < dataFileCnt; i++)
                 {
-                    int year = TimeStamp.yearMSB * 256 + TimeStamp.yearLSB;
-                    fn_Date = Pad(TimeStamp.hour) + ":" + Pad(TimeStamp.minute) + ":" + Pad(TimeStamp.second) + "  " +
-                              Pad(TimeStamp.mday) + "/" + Pad(TimeStamp.mon) + "/" + year;
-                    break;
+                    EXTMainGetDataFileInformation(i, ref pFilename[0], ref pFileHandle, ref pStatus[0], ref dataBufferSize, ref TimeStamp);
+                    temp = CharArrayToString(pFilename);
+                    if (temp == FromFilename)
+                    {
+                        int year = TimeStamp.yearMSB * 256 + TimeStamp.yearLSB;
+                        fn_Date = Pad(TimeStamp.hour) + ":" + Pad(TimeStamp.minute) + ":" + Pad(TimeStamp.second) + "  " +
+                                  Pad(TimeStamp.mday) + "/" + Pad(TimeStamp.mon) + "/" + year;
+                        break;
+                    }
                 }
-            }
-            len = dataBufferSize;
-            EXTMainOpenDataFile(ref pFilename[0], 3, ref fhandle);
-            TransferredBytes = 0;
-            while (dataBufferSize != 0)
-            {
-                int byteCnt = dataBufferSize > BUF_SIZE ? BUF_SIZE : dataBufferSize;
-                sts = EXTMainReadDataFile(fhandle, byteCnt, ref VbDataBuffer[0]);
-                if (TransferCancelled)
-                {
-                    myStream.Close();
-                    ErrorCode = TransferResult.Cancelled;
-                    return ErrorCode;
-                }
-                if (sts != 0)
+                if (temp != FromFilename)
                 {
                     myStream.Close();
                     ErrorCode = TransferResult.Failed;
                     return ErrorCode;
                 }
-                if ((VbDataBuffer[0] + (VbDataBuffer[1] << 8)) != byteCnt)
+                len = dataBufferSize;
+                EXTMainOpenDataFile(ref pFilename[0], 3, ref fhandle);
+                TransferredBytes = 0;
+                while (dataBufferSize != 0)
                 {
-                    myStream.Close();
-                    ErrorCode = TransferResult.Failed;
-                    return ErrorCode;
+                    int byteCnt = dataBufferSize > BUF_SIZE ? BUF_SIZE : dataBufferSize;
+                    sts = EXTMainReadDataFile(fhandle, byteCnt, ref VbDataBuffer[0]);
+                    if (TransferCancelled)
+                    {
+                        myStream.Close();
+                        ErrorCode = TransferResult.Cancelled;
+                        return ErrorCode;
+                    }
+                    if (sts != 0)
+                    {
+                        myStream.Close();
+                        ErrorCode = TransferResult.Failed;
+                        return ErrorCode;
+                    }
+                    if ((VbDataBuffer[0] + (VbDataBuffer[1] << 8)) != byteCnt)
+                    {
+                        myStream.Close();
+                        ErrorCode = TransferResult.Failed;
+                        return ErrorCode;
+                    }
+
+                    dataBufferSize -= byteCnt;
+                    myStream.Write(VbDataBuffer, 4, byteCnt);
+                    buf_count++;
+                    TransferredBytes += byteCnt;
+                    int percent = (int)(100L * TransferredBytes) / len;
+                    FileTransferProgValue = (short)percent;
+                    CurrentText = "Current: (" + FromFilename + ")-" + percent + " percent complete";
+                }
+                ErrorCode = TransferResult.Passed;
+                myStream.Close();
+
+                // Convert VBOX Image File Name to Pipeline Format////////////////////////////////////////////////////////////////////
+                if (srcApp.PipeleSchedSelected == true)
+                {
+                    string oldName = ToFilePath + FromFilename + ".jpg";
+                    string newName = ToFilePath + ConvertToPipelineName(FromFilename, srcApp.pipeLineButtons1.ChanToPipeCamera(srcApp.myShed.processingChannel));
+                    FileInfo file = new FileInfo(oldName);
+                    file.MoveTo(newName + ".jpg");
+                    oldName = System.IO.Path.GetFileName(oldName);
+                    newName = System.IO.Path.GetFileName(newName);
+                    lock (srcApp.myShed.CommentaryList)
+                        srcApp.myShed.CommentaryList.Add("File Name Converted from " + oldName + " to " + newName);
                 }
 
-                dataBufferSize -= byteCnt;
-                myStream.Write(VbDataBuffer, 4, byteCnt);
-                buf_count++;
-                TransferredBytes += byteCnt;
-                int percent = (int)(100L * TransferredBytes) / len;
-                FileTransferProgValue = (short)percent;
-                CurrentText = "Current: (" + FromFilename + ")-" + percent + " percent complete";
+                return ErrorCode;
             }
-            ErrorCode = TransferResult.Passed;
-            myStream.Close();
-
-            // Convert VBOX Image File Name to Pipeline Format////////////////////////////////////////////////////////////////////
-            if (srcApp.PipeleSchedSelected == true)
+            catch (Exception)
             {
-                string oldName = ToFilePath + FromFilename + ".jpg";
-                string newName = ToFilePath + ConvertToPipelineName(FromFilename, srcApp.pipeLineButtons1.ChanToPipeCamera(srcApp.myShed.processingChannel));
-                FileInfo file = new FileInfo(oldName);
-                file.MoveTo(newName + ".jpg");
-                oldName = System.IO.Path.GetFileName(oldName);
-                newName = System.IO.Path.GetFileName(newName);
-                lock (srcApp.myShed.CommentaryList)
-                    srcApp.myShed.CommentaryList.Add("File Name Converted from " + oldName + " to " + newName);
+                myStream.Close();
+                ErrorCode = TransferResult.Failed;
+                return ErrorCode;
             }
-
-            return ErrorCode;
         }
 
         public TransferResult TransferVideoFile(string FromFilename, string ToFilePath, string path, ref short FileTransferProgValue, ref string CurrentText)
