@@ -447,6 +447,15 @@ namespace Quad
                                 // WaitingToRun channel. For example, if index 1 fails, index 2 is
                                 // Disabled and index 3 is WaitingToRun, the search ends at 3.
                                 SchedStats[processingChannel ] = SchedState.FailedToConnect;
+                                // A stop issued while this channel was connecting ends the
+                                // schedule in Continue, as it does after a copy.
+                                if (StopCommandIssued)
+                                {
+                                    TransferFileList.Clear();
+                                    BlockTransferJustCompleted = true;
+                                    myPIC.srcApp.timer1.Enabled = true;
+                                    break;
+                                }
                                 int CurrentChannel = processingChannel;
                                 while((CurrentChannel <4) && (SchedStats[CurrentChannel]!=SchedState.WaitingToRun)) CurrentChannel++;
                                 //set failed to connect for Current channel

@@ -223,6 +223,18 @@ namespace Quad.Tests
             Assert.True(rig.Until(() => rig.Commentary.Contains("Schedule Exited"), 20), "the schedule ends");
             Assert.Equal(new[] { rig.Export + "2025-0315-093000-KP12-Port.mpg" }, Directory.GetFiles(rig.Export));
             Assert.True(buttons.b_Start.Enabled && buttons.b_LockChans.Enabled && !buttons.b_Stop.Enabled);
+
+            // a stop waiting on a channel without its recorder ends there too
+            buttons.b_LockChans.Checked = false;
+            buttons.b_Port.PerformClick();
+            buttons.b_LockChans.Checked = true;
+            buttons.b_Start.PerformClick();
+            Assert.True(rig.Until(() => app.Status.Text == "Status: Connecting in 10", 10), "the schedule runs again");
+            buttons.b_Stop.PerformClick();
+            Assert.True(rig.Until(() => buttons.b_Start.Enabled, 20), "Start given back");
+            Assert.Contains("Could not find 73fifty on Channel  2- (Port)", rig.Commentary);
+            Assert.Contains("Schedule Exited", rig.Commentary);
+            Assert.DoesNotContain("Transfer Complete", rig.Commentary);
         });
 
         [Fact]
