@@ -66,8 +66,8 @@ namespace Quad
         /// </summary>
         public bool SchedularEnabled  =false;
         /// <summary>
-        /// Checked after each file in TransferFiles and again in Continue. A stop ends the cycle
-        /// instead of moving on to the next channel.
+        /// Checked after each file in TransferFiles, when a channel fails to connect, and again in
+        /// Continue. A stop ends the cycle instead of moving on to the next channel.
         /// </summary>
         public bool StopCommandIssued = false;
         public enum FileStatus { ExportComplete =0,UserCancelled,SuccessfullyRetrievedInformation,AllocatedForTransfer };
@@ -443,10 +443,6 @@ namespace Quad
                             }
                             else if (myPIC.picParams.USBConnections[processingChannel ] == PIC.USBState.Disconnected)
                             {
-                                // Searches forward from the failed channel for the next
-                                // WaitingToRun channel. For example, if index 1 fails, index 2 is
-                                // Disabled and index 3 is WaitingToRun, the search ends at 3.
-                                SchedStats[processingChannel ] = SchedState.FailedToConnect;
                                 // A stop issued while this channel was connecting ends the
                                 // schedule in Continue, as it does after a copy.
                                 if (StopCommandIssued)
@@ -456,6 +452,10 @@ namespace Quad
                                     myPIC.srcApp.timer1.Enabled = true;
                                     break;
                                 }
+                                // Searches forward from the failed channel for the next
+                                // WaitingToRun channel. For example, if index 1 fails, index 2 is
+                                // Disabled and index 3 is WaitingToRun, the search ends at 3.
+                                SchedStats[processingChannel ] = SchedState.FailedToConnect;
                                 int CurrentChannel = processingChannel;
                                 while((CurrentChannel <4) && (SchedStats[CurrentChannel]!=SchedState.WaitingToRun)) CurrentChannel++;
                                 //set failed to connect for Current channel
