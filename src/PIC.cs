@@ -284,7 +284,7 @@ namespace Quad
         {
             byte chanPlusLight = 0;
             TwelveVoltsMess[0] = 0x81;
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < CHANCNT; i++)
             {
                 if (picParams.VideoChanParams[i].Auto)
                 {
@@ -451,7 +451,7 @@ namespace Quad
             {
                 SP1.Write(USBAllOff, 0, 2);
                 SP1.Write(LEDAllOff, 0, 2);
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < CHANCNT; i++)
                 {
                     picParams.USBConnections[i] = USBState.Disconnected;
                 }

@@ -16,7 +16,7 @@ namespace Quad
         private Image start_image;
         private Image stop_image;
 
-        private LclButtonState[] ButtonStates = new LclButtonState[4];
+        private LclButtonState[] ButtonStates = new LclButtonState[PIC.CHANCNT];
 
                
         private int Curr_Channel;
@@ -248,9 +248,9 @@ namespace Quad
 
         private bool DuplicateButtonsFound()
         {
-            int[] ChannelCounter = new int[4];
+            int[] ChannelCounter = new int[PIC.CHANCNT];
 
-            for (int i = 0; i < 4; i++) { ChannelCounter[i] = 0; }
+            for (int i = 0; i < PIC.CHANCNT; i++) { ChannelCounter[i] = 0; }
 
             foreach (PipeLineParams ChanParams in pipeLineParams)
             {
@@ -262,7 +262,7 @@ namespace Quad
                 
             }
             
-            for (int i = 0; i < 4; i++) { if (ChannelCounter[i] > 1) { return true; } }
+            for (int i = 0; i < PIC.CHANCNT; i++) { if (ChannelCounter[i] > 1) { return true; } }
              
             return false;
         }
@@ -312,7 +312,7 @@ namespace Quad
             ButtonTimer.Enabled = true;
 
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PIC.CHANCNT; i++)
             {
                 srcApp.myPIC.picParams.VideoChanParams[i].Auto=false;
                 srcApp.myPIC.picParams.VideoChanParams[i].Prefix = "";
@@ -323,7 +323,7 @@ namespace Quad
             }
 
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PIC.CHANCNT; i++)
             {
                 Button tmpbut = getButton(i);
                 if (tmpbut == null)
@@ -415,7 +415,7 @@ namespace Quad
         private void ButtonTimer_Tick(object sender, EventArgs e)
         {
 
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PIC.CHANCNT; i++)
             {
                 switch (srcApp.myPIC.picParams.USBConnections[i])
                 {
@@ -428,7 +428,7 @@ namespace Quad
             }
             
             
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < PIC.CHANCNT; i++)
             {
                 Button tmpbut = getButton(i);
 
@@ -567,7 +567,7 @@ namespace Quad
 
             TestConnectSeq.Enabled = true;
 
-            if (Curr_Channel > 4) { TestConnectSeq.Enabled = false; }
+            if (Curr_Channel > PIC.CHANCNT) { TestConnectSeq.Enabled = false; }
 
 
             b_CheckConnections.Enabled = true;

@@ -131,7 +131,7 @@ namespace Quad
             myPIC.ConnChangeState += new EventHandler(myPIC_ConnChangeState);
             Files = new List<FileEntry>();
             TransferFileList = new List<FileEntry>();
-            SchedStats = new SchedState[4];
+            SchedStats = new SchedState[PIC.CHANCNT];
             CommentaryList = new List<string>();
             // Loads the index if it exists. Otherwise it writes the empty Files list, so the index
             // file exists from the start.
@@ -320,7 +320,7 @@ namespace Quad
                 bool SchedEnablecount = false;
                 // Channels whose video parameters have Auto set become WaitingToRun. All others
                 // become Disabled and are skipped for the whole cycle.
-                for (ChCount = 0; (ChCount < 4); ChCount++)
+                for (ChCount = 0; (ChCount < PIC.CHANCNT); ChCount++)
                 {
 
                     if (myPIC.picParams.VideoChanParams[ChCount].Auto)
@@ -457,11 +457,11 @@ namespace Quad
                                 // Disabled and index 3 is WaitingToRun, the search ends at 3.
                                 SchedStats[processingChannel ] = SchedState.FailedToConnect;
                                 int CurrentChannel = processingChannel;
-                                while((CurrentChannel <4) && (SchedStats[CurrentChannel]!=SchedState.WaitingToRun)) CurrentChannel++;
+                                while((CurrentChannel <PIC.CHANCNT) && (SchedStats[CurrentChannel]!=SchedState.WaitingToRun)) CurrentChannel++;
                                 //set failed to connect for Current channel
                                 //find the next channel that needs processing
                                 /// if no more channels then this is the End of the schedule thread
-                                if (CurrentChannel == 4)
+                                if (CurrentChannel == PIC.CHANCNT)
                                 {
                                     
                                     //we have reached the end of the channel list so the schedule
@@ -844,7 +844,7 @@ namespace Quad
                 SendCommentary("Connection Status  is Now");
                 
                 string sChan;
-                for (int Ch = 0; Ch < 4; Ch++)
+                for (int Ch = 0; Ch < PIC.CHANCNT; Ch++)
                 {
                     sChan = "Channel  " + (Ch + 1).ToString() + " status = " + myPIC.picParams.USBConnections[Ch].ToString();
                     SendCommentary(sChan);
@@ -904,7 +904,7 @@ namespace Quad
                 // Scanning from 0 works because channels already handled are no longer
                 // WaitingToRun. For example, with states Complete, Disabled, WaitingToRun,
                 // Disabled, the scan ends at index 2.
-                while ((CurrentChannel < 4) && (SchedStats[CurrentChannel] != SchedState.WaitingToRun  ))
+                while ((CurrentChannel < PIC.CHANCNT) && (SchedStats[CurrentChannel] != SchedState.WaitingToRun  ))
                     CurrentChannel++;
                 
 
@@ -928,7 +928,7 @@ namespace Quad
                 }
                 // Every channel is handled, so the USB connections are turned off and the
                 // countdown is restarted for the next period.
-                if (CurrentChannel >= 4)
+                if (CurrentChannel >= PIC.CHANCNT)
                 {
                     myPIC.DisableUSBs();
                     //we have reached the end of the channel list so the schedule
