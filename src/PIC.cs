@@ -323,8 +323,7 @@ namespace Quad
             try
             {
                 string str = "";
-                DateTime dt = new DateTime();
-                dt = System.DateTime.Now;
+                DateTime dt = DateTime.Now;
                 str = dt.ToShortDateString() + " " + dt.ToLongTimeString();
                 WriteLine(str, 2);
             }

@@ -723,7 +723,7 @@ namespace Quad
                     }
                 }
 
-                if (found.ToString() == "NULL") { subbit = "N/A)"; }
+                if (found == lclVIdeoSources.NULL) { subbit = "N/A)"; }
             
                 else
                 {

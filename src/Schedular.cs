@@ -26,7 +26,6 @@ namespace Quad
         /// Continue), or FailedToConnect on a disconnect. Channels not in auto mode are Disabled.
         /// </summary>
         public enum SchedState { WaitingToRun, Disabled, TryingToConnect, FailedToConnect, CheckingForNewFiles, CopyingFiles, FilesTransFerComplete};
-        private delegate void ThreadStart();
         bool TransferOK;
         /// <summary>
         /// Ticks on the UI thread every second, which drives the countdown. It is disabled while a
@@ -424,8 +423,7 @@ namespace Quad
 
 
                                 myPIC.srcApp.timer1.Enabled = true;
-                                ThreadStart threadStart = new ThreadStart(TransferFiles);
-                                Thread TransferThread = new Thread(new System.Threading.ThreadStart(TransferFiles));
+                                Thread TransferThread = new Thread(new ThreadStart(TransferFiles));
                                 TransferThread.Name = "Block Move Thread";
 
 

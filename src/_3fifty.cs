@@ -398,7 +398,7 @@ namespace Quad
             try
             {
                 sts = EXTgetFileInit(ref pFilename[0], ref pDestPath[0], ref Phylen);
-                if (((Int64)512 * Phylen) > (free_space_bytes * 0.9))
+                if ((512 * Phylen) > (free_space_bytes * 0.9))
                 {
                     System.Windows.Forms.MessageBox.Show("Disc Out Of Memory Failure", "73fifty", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                     sts = -1;
