@@ -17,7 +17,7 @@ namespace Quad
         public List<string> CommentaryList;
 
         // This window is the pipeline schedule's, so commentary names the cameras
-        public bool PipeleSchedSelected = true;
+        public bool PipelineSchedSelected = true;
 
         // Written by the schedule and the transfer thread, shown by timer1
         public bool BlockTransferActive = false;
@@ -44,7 +44,7 @@ namespace Quad
             pipeLineButtons1.SetMainAppRef(this);
         }
 
-        public void AppendT0Commentry(string Comment)
+        public void AppendToCommentary(string Comment)
         {
             PipelineCommentary.AppendText(Comment);
         }
@@ -73,7 +73,7 @@ namespace Quad
             {
                 foreach (string Comment in CommentaryList)
                 {
-                    AppendT0Commentry(PipeleSchedSelected ? pipeLineButtons1.TranslateChannelRefsToPipelineOnes(Comment) : Comment);
+                    AppendToCommentary(PipelineSchedSelected ? pipeLineButtons1.TranslateChannelRefsToPipelineOnes(Comment) : Comment);
                 }
                 CommentaryList.Clear();
             }

@@ -266,7 +266,7 @@ namespace Quad
                 {
                     connectionTimerCount++;
                     srcApp.Status.Text = "Status: Connecting in " + (connectionTimeout - connectionTimerCount).ToString();
-                    if (srcApp.PipeleSchedSelected)
+                    if (srcApp.PipelineSchedSelected)
                     {
                         srcApp.PipelineStatus.Text = "Status: Connecting in " + (connectionTimeout - connectionTimerCount).ToString();
                     }

@@ -338,7 +338,7 @@ namespace Quad
 
             srcApp.myPIC.SwitchOnAllPipelineChans();
 
-            srcApp.PipeleSchedSelected = true;
+            srcApp.PipelineSchedSelected = true;
 
             srcApp.myShed.schedsecs = 0;
             srcApp.PipelineCommentary.Clear();
@@ -353,14 +353,14 @@ namespace Quad
         {
             srcApp.Status.Clear();
             srcApp.PipelineStatus.Clear();
-            srcApp.AppendT0Commentry("Stop command received\r\n");
+            srcApp.AppendToCommentary("Stop command received\r\n");
 
             srcApp.myPIC.SwitchOffAllPipelineChans();
 
             if (srcApp.myShed.SchedularEnabled & !srcApp.myShed.SchedularRunning)
             {
-                srcApp.AppendT0Commentry("Schedular Found in Waiting to Run State\r\n");
-                srcApp.AppendT0Commentry("Schedular Disabled\r\n");
+                srcApp.AppendToCommentary("Schedular Found in Waiting to Run State\r\n");
+                srcApp.AppendToCommentary("Schedular Disabled\r\n");
 
                 b_Start.Image = Quad.Properties.Resources.REC2;
                 b_Stop.Image = Quad.Properties.Resources.STOP;
@@ -382,9 +382,9 @@ namespace Quad
 
                 b_Start.Enabled = false;
 
-                srcApp.AppendT0Commentry("\r\nSchedular Found in  Run State\r\n");
-                srcApp.AppendT0Commentry("\r\nSchedule Shutdown\r\n");
-                srcApp.AppendT0Commentry("\r\nWaiting for current file transfer to complete\r\n");
+                srcApp.AppendToCommentary("\r\nSchedular Found in  Run State\r\n");
+                srcApp.AppendToCommentary("\r\nSchedule Shutdown\r\n");
+                srcApp.AppendToCommentary("\r\nWaiting for current file transfer to complete\r\n");
 
                 srcApp.myShed.SchedularEnabled = false;
                 srcApp.myShed.StopCommandIssued = true;
@@ -461,7 +461,7 @@ namespace Quad
                             break;
                         case LclButtonState.TryingToConnect:
                             {
-                                if (!srcApp.PipeleSchedSelected)
+                                if (!srcApp.PipelineSchedSelected)
                                 {
                                     srcApp.PipelineStatus.Text = "Trying to Connect";
                                     for (uint j = 0; j < (dotCounter % 12); j++)

@@ -348,7 +348,7 @@ namespace Quad
                 myStream.Close();
 
                 // Convert VBOX Image File Name to Pipeline Format////////////////////////////////////////////////////////////////////
-                if (srcApp.PipeleSchedSelected == true)
+                if (srcApp.PipelineSchedSelected == true)
                 {
                     string oldName = ToFilePath + FromFilename + ".jpg";
                     string newName = ToFilePath + ConvertToPipelineName(FromFilename, srcApp.pipeLineButtons1.ChanToPipeCamera(srcApp.myShed.processingChannel));
@@ -387,9 +387,9 @@ namespace Quad
             free_space_bytes = 0;
             disc_size_bytes = 0;
 
-            string strive = System.IO.Path.GetPathRoot(path);
-            strive = strive.Remove(strive.Length - 1, 1);
-            System.Management.ManagementObject disk = new System.Management.ManagementObject("win32_logicaldisk.deviceid='" + strive + "'");
+            string drive = System.IO.Path.GetPathRoot(path);
+            drive = drive.Remove(drive.Length - 1, 1);
+            System.Management.ManagementObject disk = new System.Management.ManagementObject("win32_logicaldisk.deviceid='" + drive + "'");
             disk.Get();
             disc_size_bytes = Int64.Parse(disk["Size"].ToString());
             free_space_bytes = Int64.Parse(disk["FreeSpace"].ToString());
@@ -423,7 +423,7 @@ namespace Quad
                     }
 
                     // Convert VBOX Stream File Name to Pipeline Format////////////////////////////////////////////////////////////////////
-                    if (srcApp.PipeleSchedSelected == true)
+                    if (srcApp.PipelineSchedSelected == true)
                     {
                         string oldName = ToFilePath + FromFilename + ".mpg";
                         string newName = ToFilePath + ConvertToPipelineName(FromFilename, srcApp.pipeLineButtons1.ChanToPipeCamera(srcApp.myShed.processingChannel));

@@ -32,7 +32,7 @@ namespace Quad.Tests
             app.myShed.SendCommentary("Attempting to Connect to Channel  1");
             app.myShed.SendCommentary("No New Files on Channel  4");
             app.myShed.SendCommentary("No Active Channels Found");
-            app.PipeleSchedSelected = false;
+            app.PipelineSchedSelected = false;
             app.myShed.SendCommentary("Started Processing Channel  1");
             Assert.Equal(new[] { "Attempting to Connect to Channel  1- (Aux)", "No New Files on Channel  4- (N/A)", "No Active Channels Found", "Started Processing Channel  1" },
                 rig.Commentary.Split('\r', '\n').Where(l => l != ""));
